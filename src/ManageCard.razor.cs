@@ -23,6 +23,7 @@ namespace ManageCard
     /// Admin page for looking up, creating and editing cards. IsRushDuel selects the catalogue, and
     /// isCreateNewCard selects add or update on save.
     /// </summary>
+    [Route("/")]
     public class ManageCard : ComponentBase
     {
         [Inject]
