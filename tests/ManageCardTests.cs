@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 using AngleSharp.Dom;
 using Bunit;
@@ -34,7 +35,10 @@ namespace CardAdmin.Tests
             Services.AddRadzenComponents();
             Program.AddCardServices(Services, _dataFile);
             _page = Render<ManageCardPage>();
-            _page.WaitForAssertion(() => Assert.Empty(_page.FindAll(".loading-page")), TimeSpan.FromSeconds(10));
+            // GetData runs twice, from LoadingPage and after the first render; the second is
+            // followed by activateScrollNav, which renders nothing.
+            SpinWait.SpinUntil(() => JSInterop.Invocations.Any(invocation => invocation.Identifier == "activateScrollNav"), TimeSpan.FromSeconds(10));
+            _page.WaitForAssertion(() => Assert.Empty(_page.FindAll(".loading-page")));
         }
 
         protected override void Dispose(bool disposing)
