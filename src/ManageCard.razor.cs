@@ -987,16 +987,25 @@ namespace ManageCard
         }
 
         /// <summary>
-        /// Submitting the search form looks the card up through GetSingleCard with the FixName
-        /// result. If it fails, currentItem becomes null and the panel hides.
+        /// Submitting the search form leaves create mode, as OnChange does, and looks the card up
+        /// in the selected catalogue (GetSingleCard or GetSingleRushCard) with the FixName result.
+        /// If it fails, currentItem becomes null and the panel hides.
         /// </summary>
         public async Task SearchFor()
         {
+            isCreateNewCard = false;
             _isButtonLoading = true;
             StateHasChanged();
             try
             {
-                currentItem = await _cardService.GetSingleCard(NameUltilities.FixName(search.SearchString));
+                if (IsRushDuel)
+                {
+                    currentItem = await _cardService.GetSingleRushCard(NameUltilities.FixName(search.SearchString));
+                }
+                else
+                {
+                    currentItem = await _cardService.GetSingleCard(NameUltilities.FixName(search.SearchString));
+                }
             }
             catch (Exception e)
             {

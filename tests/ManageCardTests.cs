@@ -136,6 +136,30 @@ namespace CardAdmin.Tests
         }
 
         [Fact]
+        public async Task SearchButtonLooksInTheRushDuelCatalogueWhenItIsSelected()
+        {
+            await SelectCatalogue("Rush Duel");
+
+            await SearchFor("rush thunder beast");
+
+            Assert.Equal("Rush Thunder Beast", _page.Find("h5.h2").TextContent);
+        }
+
+        [Fact]
+        public async Task SearchButtonLeavesCreateMode()
+        {
+            await Click("Create New Card");
+            await SearchFor("No Such Card");
+            Assert.False(Page.isCreateNewCard);
+            Assert.Empty(_page.FindAll("input[placeholder=Name]"));
+
+            await Click("Create New Card");
+            await SearchFor("Forbidden Storm");
+            Assert.False(Page.isCreateNewCard);
+            Assert.Equal("Forbidden Storm", _page.Find("h5.h2").TextContent);
+        }
+
+        [Fact]
         public async Task TheCardPanelShowsEachKindOfCard()
         {
             await Pick("Circuit Link Dragon");
