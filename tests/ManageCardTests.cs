@@ -28,6 +28,8 @@ namespace CardAdmin.Tests
 
         private readonly IRenderedComponent<ManageCardPage> _page;
 
+        private readonly bool _preloaderShownWhileLoading;
+
         public ManageCardTests()
         {
             File.Copy(Path.Combine(AppContext.BaseDirectory, "cards.json"), _dataFile, true);
@@ -35,6 +37,7 @@ namespace CardAdmin.Tests
             Services.AddRadzenComponents();
             Program.AddCardServices(Services, _dataFile);
             _page = Render<ManageCardPage>();
+            _preloaderShownWhileLoading = _page.FindAll(".loading-page .preloader").Count == 1;
             // GetData runs twice, from LoadingPage and after the first render; the second is
             // followed by activateScrollNav, which renders nothing.
             SpinWait.SpinUntil(() => JSInterop.Invocations.Any(invocation => invocation.Identifier == "activateScrollNav"), TimeSpan.FromSeconds(10));
@@ -81,6 +84,7 @@ namespace CardAdmin.Tests
         public void OpenThePageLoadsTheListsAndActivatesTheScrollNav()
         {
             var data = Stored;
+            Assert.True(_preloaderShownWhileLoading);
             Assert.NotEmpty(_page.FindAll("header"));
             Assert.NotEmpty(_page.FindAll("aside a[href='/']"));
             Assert.Equal(data.ManageCardModel.TypeList.Select(type => type.Value), Page.TypeList.Select(type => type.Value));
