@@ -72,8 +72,6 @@ namespace CardAdmin.Tests
 
         private Task SelectCatalogue(string text) => _page.Find(".rz-selectbar").Children.First(item => item.TextContent.Contains(text)).ClickAsync(new MouseEventArgs());
 
-        private static void Change(IElement input, object value) => input.Change(value);
-
         private IElement InputAfter(string label)
         {
             var next = _page.FindAll(".row").Last(row => row.TextContent.Trim() == label).NextElementSibling;
@@ -191,8 +189,8 @@ namespace CardAdmin.Tests
         public async Task SaveChangesUpdatesTheCardAndShowsSuccess()
         {
             await Pick("Blue Flame Swordsman");
-            Change(InputAfter("Name VietSub"), "Kiếm sĩ");
-            Change(InputAfter("MaxATK"), "2200");
+            InputAfter("Name VietSub").Change("Kiếm sĩ");
+            InputAfter("MaxATK").Change("2200");
             await _page.InvokeAsync(() => Page.currentItem.BanDuelLink = "Limited 2");
 
             await Click("Save Changes");
@@ -208,7 +206,7 @@ namespace CardAdmin.Tests
         public async Task AFailedSaveShowsTheErrorAndKeepsTheEnteredValues()
         {
             await Pick("Blue Flame Swordsman");
-            Change(InputAfter("MaxATK"), "2200");
+            InputAfter("MaxATK").Change("2200");
             var data = Stored;
             data.Cards.RemoveAll(card => card.CardId == 1);
             File.WriteAllText(_dataFile, JsonSerializer.Serialize(data));
@@ -224,10 +222,10 @@ namespace CardAdmin.Tests
         public async Task CreateNewCardAddsItWithItsSuggestionAndResetsTheForm()
         {
             await Click("Create New Card");
-            Change(_page.Find("input[placeholder=Name]"), "Ash Golem");
-            Change(_page.Find("input[placeholder=Level]"), "6");
-            Change(_page.Find("input[placeholder=ATK]"), "2100");
-            Change(_page.Find("textarea[placeholder='Effect...']"), "A golem.");
+            _page.Find("input[placeholder=Name]").Change("Ash Golem");
+            _page.Find("input[placeholder=Level]").Change("6");
+            _page.Find("input[placeholder=ATK]").Change("2100");
+            _page.Find("textarea[placeholder='Effect...']").Change("A golem.");
             await _page.InvokeAsync(() => _page.FindComponents<RadzenDropDown<string>>()[4].Instance.ValueChanged.InvokeAsync("Effect Monster"));
 
             await Click("Save Changes");
@@ -269,7 +267,7 @@ namespace CardAdmin.Tests
             await Type("thunder");
             Assert.Equal(new[] { "Rush Thunder Beast" }, Page.suggestion.Select(suggestion => suggestion.Name));
             await Pick("Rush Thunder Beast");
-            Change(InputAfter("MaxATK"), "2500");
+            InputAfter("MaxATK").Change("2500");
             await Click("Save Changes");
 
             Assert.Equal(2500, Stored.RushCards.Single(card => card.CardId == 1).MaxATK);
