@@ -794,8 +794,8 @@ namespace ManageCard
 
         /// <summary>
         /// The upload is capped at maxFileSize. OpenReadStream throws for a larger file, and the
-        /// inner catch then leaves ByteArray and ContentType as they were, so the previous image
-        /// stays shown.
+        /// inner catch then shows the error message and leaves ByteArray and ContentType as they
+        /// were, so the previous image stays shown. The file's stream is disposed after the copy.
         /// </summary>
         private async Task LoadFiles(InputFileChangeEventArgs e)
         {
@@ -806,13 +806,15 @@ namespace ManageCard
 
                 try
                 {
-                    await file.OpenReadStream(maxFileSize).CopyToAsync(stream);
+                    await using var fileStream = file.OpenReadStream(maxFileSize);
+                    await fileStream.CopyToAsync(stream);
                     currentItem.ByteArray = stream.ToArray();
                     currentItem.ContentType = e.File.ContentType;
                 }
                 catch (Exception ex)
                 {
                     var error = ex.Message;
+                    await JSRuntime.InvokeVoidAsync("SomethingWentWrong");
                 }
 
                 stream.Close();

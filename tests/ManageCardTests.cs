@@ -275,7 +275,7 @@ namespace CardAdmin.Tests
         }
 
         [Fact]
-        public async Task AnUploadedImageIsPreviewedAndSavedAndATooLargeOneIsIgnored()
+        public async Task AnUploadedImageIsPreviewedAndSavedAndATooLargeOneIsRefused()
         {
             await Pick("Forbidden Storm");
             var image = new byte[] { 137, 80, 78, 71 };
