@@ -367,7 +367,7 @@ namespace ManageCard
                     }
                     // Contains is case-sensitive, so only a Type holding "Monster" with this exact
                     // casing gets the level display.
-                    if (currentItem.Type.Contains("Monster") && !CardExtension.IsLink(currentItem.Type))
+                    if (currentItem.Type != null && currentItem.Type.Contains("Monster") && !CardExtension.IsLink(currentItem.Type))
                     {
                         builder.OpenElement(148, "div");
                         builder.AddAttribute(149, "class", "col-md-2 text-right");
@@ -433,7 +433,7 @@ namespace ManageCard
                     }
                     // Spell and Trap cards label the Race value with "Dạng:", all other types with
                     // "Tộc:".
-                    var raceLabel = currentItem.Type.Contains("Spell") || currentItem.Type.Contains("Trap") ? "Dạng:" : "Tộc:";
+                    var raceLabel = currentItem.Type != null && (currentItem.Type.Contains("Spell") || currentItem.Type.Contains("Trap")) ? "Dạng:" : "Tộc:";
                     RenderInfoColumn(builder, 180, "col-md-3", "list-inline", "margin-bottom: 2px;", "list-inline-item", "list-inline-item", raceLabel, currentItem.Race);
                     builder.CloseElement();
                 }

@@ -241,6 +241,12 @@ namespace CardAdmin.Tests
             await Type("golem");
             await Pick(Page.suggestion.Single().Name);
             Assert.Equal("Ash Golem", _page.Find("h5.h2").TextContent);
+
+            await Click("Create New Card");
+            _page.Find("input[placeholder=Name]").Change("Typeless Relic");
+            await Click("Save Changes");
+            await SearchFor("Typeless Relic");
+            Assert.Equal("Typeless Relic", _page.Find("h5.h2").TextContent);
         }
 
         [Fact]
