@@ -811,9 +811,8 @@ namespace ManageCard
                     currentItem.ByteArray = stream.ToArray();
                     currentItem.ContentType = e.File.ContentType;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    var error = ex.Message;
                     await JSRuntime.InvokeVoidAsync("SomethingWentWrong");
                 }
 
@@ -915,9 +914,8 @@ namespace ManageCard
                         currentItem = await _cardService.GetSingleCard(NameUltilities.FixName(Key));
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    var error = e.Message;
                     currentItem = null;
                 }
             }
@@ -981,9 +979,8 @@ namespace ManageCard
                 // AddingSuccess is called for both adds and updates.
                 await JSRuntime.InvokeVoidAsync("AddingSuccess");
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                var error = e;
                 await JSRuntime.InvokeVoidAsync("SomethingWentWrong");
             }
         }
@@ -1009,9 +1006,8 @@ namespace ManageCard
                     currentItem = await _cardService.GetSingleCard(NameUltilities.FixName(search.SearchString));
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                var error = e.Message;
                 currentItem = null;
             }
 
