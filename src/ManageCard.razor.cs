@@ -799,8 +799,7 @@ namespace ManageCard
         /// </summary>
         private async Task LoadFiles(InputFileChangeEventArgs e)
         {
-            var stream = new System.IO.MemoryStream();
-            try
+            using (var stream = new System.IO.MemoryStream())
             {
                 var file = e.File;
 
@@ -819,10 +818,6 @@ namespace ManageCard
                 stream.Close();
                 stream.Dispose();
                 stream.Flush();
-            }
-            finally
-            {
-                stream?.Dispose();
             }
         }
 
