@@ -10,7 +10,7 @@ using ZENRETIA2.Shared;
 namespace CardAdmin.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on: ban-list parsing, and the card service's catalogues over a
+    /// The rules the page rests on: ban-list parsing, and the card service's catalogues over a
     /// temporary copy of the shipped data file.
     /// </summary>
     public class CardRulesTests : IDisposable
