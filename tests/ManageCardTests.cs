@@ -19,8 +19,8 @@ using ManageCardPage = ManageCard.ManageCard;
 namespace CardAdmin.Tests
 {
     /// <summary>
-    /// One test for each thing the page does, each through ManageCard with the services the program
-    /// registers, over a temporary copy of the shipped data file.
+    /// One test for each thing the page does, each through ManageCard with the services the
+    /// program registers, over a temporary copy of the shipped data file.
     /// </summary>
     public class ManageCardTests : BunitContext
     {
